@@ -1,0 +1,35 @@
+using UnityEngine;
+
+/// <summary>
+/// Shows one shop item and closes itself as soon as that item's amount changes, such as after a
+/// purchase.
+/// </summary>
+public class BuyItemPanel : MonoBehaviour
+{
+	[SerializeField] private ShopSlot shopSlot;
+	private Item item;
+
+	public void DisplayForItem(Item item)
+	{
+		// Each call adds a subscription; Close removes only the one for the current item, so
+		// calling this twice without Close leaves an extra handler.
+		item.OnAmountChanged += AmountChanged;
+		this.item = item;
+		shopSlot.SetItem(item);
+		gameObject.SetActive(true);
+	}
+
+	private void AmountChanged()
+	{
+		Close();
+	}
+
+	public void Close()
+	{
+		gameObject.SetActive(false);
+		if (item != null)
+		{
+			item.OnAmountChanged -= AmountChanged;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CloseButton : MonoBehaviour {
+
+    public void CloseClick ()
+    {
+        gameObject.SetActive(false);    
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component.
+/// </summary>
+public class GameController : MonoBehaviour {
+
+	void Start () {
+	}
+	
+	void Update () {
+	}
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+using System.Collections;
+
+public class RemoveCoolDownsItem : Item 
+{
+    public override bool CanUse(Monster monster, Monster opponent)
+    {
+        // Usable when any of the four moves has cooldown remaining. It sets each to 0, which
+        // notifies that move's listeners.
+        return monster.Move1.CoolDownLeft != 0 || monster.Move2.CoolDownLeft != 0 || monster.Move3.CoolDownLeft != 0 || monster.Move4.CoolDownLeft != 0;
+    }
+
+    public override IEnumerator DoAction(Monster monster, Monster opponent)
+    {
+        yield return MenuManager.Instance.StartCoroutine(base.DoAction(monster, opponent));
+        monster.Move1.CoolDownLeft = 0;
+        monster.Move2.CoolDownLeft = 0;
+        monster.Move3.CoolDownLeft = 0;
+        monster.Move4.CoolDownLeft = 0;
+        yield return new WaitForEndOfFrame();
+    }
+    public override bool UsableInBattle()
+    {
+        return true;
+    }
+    public override bool UsableOutsideBattle()
+    {
+        return true;
+    }
+}
