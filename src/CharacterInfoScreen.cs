@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using TMPro;
-using Tournaments;
+using static Tournaments;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

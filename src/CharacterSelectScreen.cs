@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using PluginInterface;
+using static PluginInterface;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

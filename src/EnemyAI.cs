@@ -51,7 +51,7 @@ public class EnemyAI : MonoBehaviour
 			}
 		}
 
-		if (TutorialInfo.Tutorial.None != WhichTutorial && !TutorialInfo.CompletedTutorial(WhichTutorial))
+		if (TutorialInfo.Tutorial.NONE != WhichTutorial && !TutorialInfo.CompletedTutorial(WhichTutorial))
 		{
 			yield return monster.StartCoroutine(monster.PerformMove(enemy, TutorialMove));
 		}

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using PluginInterface;
+using static PluginInterface;
 using TMPro;
 
 /// <summary>

@@ -34,6 +34,9 @@ public class MenuManager : MonoBehaviour {
 	[SerializeField]
 	private SettingsScreen settingsMenu;
 
+	[SerializeField]
+	private PlayerLevelMenu playerLevelMenu;
+
 	public ShopScreen ItemShopScreen;
 
 	[SerializeField]
@@ -310,6 +313,8 @@ public class MenuManager : MonoBehaviour {
 
 		settingsMenu.gameObject.SetActive (false);
 
+		playerLevelMenu.gameObject.SetActive (false);
+
 		ItemShopScreen.gameObject.SetActive (false);
 
 
@@ -326,6 +331,8 @@ public class MenuManager : MonoBehaviour {
 		characterSelectScreen.MyStart ();
 
 		settingsMenu.MyStart ();
+
+		playerLevelMenu.MyStart ();
 
 		ItemShopScreen.MyStart ();
 
@@ -560,7 +567,7 @@ public class MenuManager : MonoBehaviour {
             return;
         }
 
-		mapScreen.SetTournament (null);
+		mapScreen.SetTournament (null, false);
 		StartCoroutine (ShowMenu (mapScreen));
 	}
 
@@ -672,6 +679,13 @@ public class MenuManager : MonoBehaviour {
 		settingsMenu.SetPreviousMenu (currentMenu);
 
 		StartCoroutine (ShowMenu (settingsMenu));
+	}
+
+	public void ShowPlayerLevelMenu()
+	{
+		playerLevelMenu.SetPreviousMenu (currentMenu);
+
+		StartCoroutine (ShowMenu (playerLevelMenu));
 	}
 
 	public void ShowMonsterMenu(bool forceFreeHatch = false)

@@ -696,7 +696,7 @@ public class Monster : MonoBehaviour
                 }
 
                 // Rampage Background Effects
-                if( move.CameraRampageBackground != GameCameraController.RampageEffect.NONE )
+                if( move.CameraRampageBackground != GameCameraController.RampageBackground.NONE )
                 {
                     playingRampageBackground = true;
                     yield return StartCoroutine( gameCameraHolder.StartRampageEffect( move.CameraRampageBackground, this.Type ) );
