@@ -64,7 +64,6 @@ public class BattleScreen : Menu
 		this.missText.gameObject.SetActive(false);
 		this.revivePanel.gameObject.SetActive(false);
 		this.battleLog.gameObject.SetActive(SaveData.ShowBattleLog);
-		this.battleLog.ClearLog();
 		this.battleIntro.PlayIntro(this.myMonster, this.enemyMonster);
 		this.gauntlettPerkPanel.gameObject.SetActive(false);
 	}
