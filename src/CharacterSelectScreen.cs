@@ -90,7 +90,10 @@ public class CharacterSelectScreen : Menu
 
     internal void RefreshScroll()
     {
-        FillMonsterScroll();
+        if (gameObject.activeSelf)
+        {
+            FillMonsterScroll();
+        }
     }
 
     /// <summary>
