@@ -1,4 +1,6 @@
 using System.IO;
+using System.Linq;
+using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -16,6 +18,14 @@ public sealed class Play
         Session.Start(eachFrame);
     }
 
+    // A saved game to start from: "key value" pairs, one a line.
+    public static string Saved(string pairs)
+    {
+        string file = Path.GetTempFileName();
+        File.WriteAllLines(file, pairs.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0).Select(l => l.Replace(' ', '\t')));
+        return file;
+    }
+
     // Runs the commands and returns what the host printed for them.
     public string Do(params string[] commands)
     {
@@ -23,4 +33,22 @@ public sealed class Play
         foreach (string c in commands) Session.Run(c);
         return output.ToString().Substring(at);
     }
+
+    public static bool Active(string name) { return Find(name) != null && Find(name).activeInHierarchy; }
+
+    public static GameObject Find(string name)
+    {
+        return Object.FindObjectOfType<MenuManager>().GetComponentsInChildren<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
+    }
+
+    // Taps the move until the battle ends or the player's monster faints.
+    public string Fight(string move = "Move1", int turns = 30)
+    {
+        string seen = "";
+        for (int i = 0; i < turns && Active("BattleScreen") && !Active("RevivePanel") && !Active("GauntlettPerkPanel"); i++)
+            seen += Do("tap " + move, "wait 2");
+        return seen;
+    }
+
+    public int Count(string line) { return PluginInterface.Printed.Count(p => p == line); }
 }
