@@ -18,11 +18,12 @@ public sealed class Play
         Session.Start(eachFrame);
     }
 
-    // A saved game to start from: "key value" pairs, one a line.
+    // A saved game to start from: "key value" pairs, one a line; '_' in a key stands for a space.
     public static string Saved(string pairs)
     {
         string file = Path.GetTempFileName();
-        File.WriteAllLines(file, pairs.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0).Select(l => l.Replace(' ', '\t')));
+        File.WriteAllLines(file, pairs.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0)
+            .Select(l => l.Substring(0, l.IndexOf(' ')).Replace('_', ' ') + "\t" + l.Substring(l.IndexOf(' ') + 1)));
         return file;
     }
 
