@@ -13,7 +13,7 @@ public class CollectionTests
     [Fact]
     public void CollectionListsTheEggThenUnlockedThenLockedMonstersInTheChosenOrder()
     {
-        var play = new Play(prefsFile: Play.Saved("EggsHatched 3\nBlazeUnlocked 1\nThornUnlocked 1\nThorn_Level 6\nFrostUnlocked 1\nFrost_Level 7"));
+        var play = new Play(prefsFile: Play.Saved("EggsHatched=3\nBlazeUnlocked=1\nThornUnlocked=1\nThorn Level=6\nFrostUnlocked=1\nFrost Level=7"));
         string list = play.Do("tap MonsterPressed", "show");
         Assert.Contains("Egg(Clone)/ButtonPressed", list);
         Assert.True(list.IndexOf("Egg(Clone)") < list.IndexOf("MonsterButton(Clone)"));
@@ -36,7 +36,7 @@ public class CollectionTests
     [Fact]
     public void MonsterInfoRefillsEnergyWithAGemOrAVideoAndUsesXPItems()
     {
-        var play = new Play(prefsFile: Play.Saved("EggsHatched 2\nBlazeUnlocked 1\nBlaze_energyRemaining 10\nGems 1\nMoney 300"));
+        var play = new Play(prefsFile: Play.Saved("EggsHatched=2\nBlazeUnlocked=1\nBlaze energyRemaining=10\nGems=1\nMoney=300"));
         string info = play.Do("tap MonsterPressed", "tap ButtonPressed#1", "show");
         Assert.Contains("statsTxt: <pos=0%>DEFENCE: <pos=65%>28 | <pos=0%>ATTACK: <pos=65%>28 | <pos=0%>SPEED: <pos=65%>28", info);
         Assert.Contains("energyTxt: 10/20", info);
@@ -67,7 +67,7 @@ public class CollectionTests
     [Fact]
     public void MaxLevelHidesXPUp()
     {
-        var play = new Play(prefsFile: Play.Saved("EggsHatched 2\nThornUnlocked 1\nThorn_Level 19\nThorn_XP 500\nMoney 300"));
+        var play = new Play(prefsFile: Play.Saved("EggsHatched=2\nThornUnlocked=1\nThorn Level=19\nThorn XP=500\nMoney=300"));
         play.Do("tap MonsterPressed", "tap ButtonPressed#1", "tap XPUpPressed", "tap XPUpClicked", "wait 4");
         Assert.Equal(20, MonsterPrefabs.Instance.CommonMonsters[2].Level);
         Assert.False(Play.Active("XPUpPressed"));
@@ -77,7 +77,7 @@ public class CollectionTests
     [Fact]
     public void MonsterEvolvesOnTheNextScreenChangeAndTakesItsPlaceInTheCollection()
     {
-        var play = new Play(prefsFile: Play.Saved("EggsHatched 2\nBlazeUnlocked 1\nBlaze_Level 6\nThornUnlocked 1"));
+        var play = new Play(prefsFile: Play.Saved("EggsHatched=2\nBlazeUnlocked=1\nBlaze Level=6\nThornUnlocked=1"));
         string evolved = play.Do("tap MonsterPressed", "show");
         Assert.Contains("evolveText: Blaze evolved to Blaze Prime", evolved);
         Monster prime = MonsterPrefabs.Instance.CommonMonsters[0].MonsterToEvolveTo;
@@ -92,7 +92,7 @@ public class CollectionTests
     [Fact]
     public void AfterATournamentClosingMonsterInfoAsksToRateOnce()
     {
-        var play = new Play(prefsFile: Play.Saved("EggsHatched 2\nBlazeUnlocked 1\nAskToRateNext 1"));
+        var play = new Play(prefsFile: Play.Saved("EggsHatched=2\nBlazeUnlocked=1\nAskToRateNext=1"));
         play.Do("tap MonsterPressed", "tap ButtonPressed#1", "tap Close");
         Assert.Contains("[dialog] Are you enjoying this game?: Are you enjoying this game? [YES_NO]", PluginInterface.Printed);
         play.Do("answer yes", "answer yes");

@@ -27,7 +27,7 @@ public class HatchTests
     [Fact]
     public void EggChoiceHatchesForCoinsOrGemsAndOpensTheStoreWhenShort()
     {
-        var play = new Play(prefsFile: Play.Saved("EggsHatched 1\nThornUnlocked 1\nFirstHatchedMonsterType GREEN\nMoney 500"));
+        var play = new Play(prefsFile: Play.Saved("EggsHatched=1\nThornUnlocked=1\nFirstHatchedMonsterType=GREEN\nMoney=500"));
         string choice = play.Do("tap MonsterPressed", "tap ButtonPressed#0", "show");
         Assert.Contains("HatchCost: 500 <sprite=0>", choice);
         Assert.Contains("HatchRareCost: 10 <sprite=2>", choice);
@@ -45,7 +45,7 @@ public class HatchTests
     {
         for (int seed = 1; seed <= 5; seed++)
         {
-            new Play(seed, Play.Saved("EggsHatched 2\nBlazeUnlocked 1\nThornUnlocked 1\nFirstHatchedMonsterType RED\nPreviousHatchedMonsterType GREEN\nGems 10"))
+            new Play(seed, Play.Saved("EggsHatched=2\nBlazeUnlocked=1\nThornUnlocked=1\nFirstHatchedMonsterType=RED\nPreviousHatchedMonsterType=GREEN\nGems=10"))
                 .Do("tap MonsterPressed", "tap ButtonPressed#0", "tap HatchRareClick", "wait 2");
             Monster hatched = MonsterPrefabs.Instance.AllMonsters.Single(m => m.Unlocked && m.CharacterName != "Blaze" && m.CharacterName != "Thorn");
             Assert.Contains(hatched.Type, new[] { Monster.MonsterType.BLUE, Monster.MonsterType.YELLOW });
@@ -58,8 +58,8 @@ public class HatchTests
     [Fact]
     public void DuplicateGivesOneLevelOfXP()
     {
-        string unlocked = string.Join("\n", "Blaze Torrent Thorn Volt Magma Frost Ivy Spark Inferno Tsunami".Split(' ').Select(n => n + "Unlocked 1"));
-        var play = new Play(prefsFile: Play.Saved("EggsHatched 5\nMoney 500\n" + unlocked));
+        string unlocked = string.Join("\n", "Blaze Torrent Thorn Volt Magma Frost Ivy Spark Inferno Tsunami".Split(' ').Select(n => n + "Unlocked=1"));
+        var play = new Play(prefsFile: Play.Saved("EggsHatched=5\nMoney=500\n" + unlocked));
         string hatch = play.Do("tap MonsterPressed", "tap ButtonPressed#0", "tap HatchClick", "wait 5", "show");
         Assert.Contains("titleText: Duplicate", hatch);
         Assert.Contains("subtitleText: +400XP", hatch);
@@ -72,7 +72,7 @@ public class HatchTests
     [Fact]
     public void GoldenEggHatchesByItselfBeforeAFreeEggThatWaitsForATap()
     {
-        var play = new Play(prefsFile: Play.Saved("EggsHatched 2\nBlazeUnlocked 1\nFreeEggs 1\nGoldenEggs 1"));
+        var play = new Play(prefsFile: Play.Saved("EggsHatched=2\nBlazeUnlocked=1\nFreeEggs=1\nGoldenEggs=1"));
         play.Do("tap ShowMapScreen");
         Assert.Contains("[dialog] Free Egg: Oh wow you've earned an egg, lets hatch it to see what monster it is [OK]", PluginInterface.Printed);
         Assert.Contains("GoToMonsterInfo", play.Do("answer ok", "wait 2", "show"));

@@ -4,12 +4,12 @@ using Xunit;
 
 public class MapTests
 {
-    const string AfterTutorial = "EggsHatched 2\nBlazeUnlocked 1\nFirstHatchedMonsterType RED\nTournamentRed_Tutorial 2\nTutorialTOURNAMENT_INFO 1\n";
+    const string AfterTutorial = "EggsHatched=2\nBlazeUnlocked=1\nFirstHatchedMonsterType=RED\nTournamentRed Tutorial=2\nTutorialTOURNAMENT_INFO=1\n";
 
     [Fact]
     public void MapShowsTheFirstUnfinishedTournamentAndMovesBetweenFlags()
     {
-        var play = new Play(prefsFile: Play.Saved(AfterTutorial + "Blaze_energyRemaining 10"));
+        var play = new Play(prefsFile: Play.Saved(AfterTutorial + "Blaze energyRemaining=10"));
         string map = play.Do("tap MapPressed", "wait 0.1", "show");
         Assert.Contains("tournamentNameText: City Cup", map);
         Assert.Contains("tournamentRewardText: Reward: 150-200XP", map);
@@ -33,7 +33,7 @@ public class MapTests
     [Fact]
     public void TournamentInfoListsRoundsHighestFirstAndOnlyReachedOnesArePlayable()
     {
-        var play = new Play(prefsFile: Play.Saved(AfterTutorial + "Blaze_energyRemaining 3"));
+        var play = new Play(prefsFile: Play.Saved(AfterTutorial + "Blaze energyRemaining=3"));
         string info = play.Do("tap ShowMapScreen", "tap SmashPressed", "show");
         Assert.Contains("fightsCompleted: Fights Completed: 0/3", info);
         Assert.True(info.IndexOf("RoundNumberText: Level 6") < info.IndexOf("RoundNumberText: Level 4"));
@@ -55,7 +55,7 @@ public class MapTests
     [Fact]
     public void BeforeTwoHatchesPlayStartsTheBattleAtOnce()
     {
-        var play = new Play(prefsFile: Play.Saved("EggsHatched 1\nThornUnlocked 1\nFirstHatchedMonsterType GREEN"));
+        var play = new Play(prefsFile: Play.Saved("EggsHatched=1\nThornUnlocked=1\nFirstHatchedMonsterType=GREEN"));
         play.Do("tap ShowMapScreen", "tap SmashPressed", "tap PlayButtonPressed#1", "wait 2");
         Assert.Contains("MyHealthBar/MonsterNameTxt: Thorn", play.Do("show"));
     }
@@ -64,7 +64,7 @@ public class MapTests
     public void EnergyComesBackFiveMinutesAPieceForTheTimeTheGameWasAway()
     {
         string stamp = System.DateTime.Now.AddMinutes(-17).ToString();
-        new Play(prefsFile: Play.Saved("EggsHatched 1\nBlazeUnlocked 1\nBlaze_energyRemaining 10\nlastFreeEnergy " + stamp));
+        new Play(prefsFile: Play.Saved("EggsHatched=1\nBlazeUnlocked=1\nBlaze energyRemaining=10\nlastFreeEnergy=" + stamp));
         Assert.Equal(13, MonsterPrefabs.Instance.CommonMonsters[0].EnergyRemaining);
     }
 }

@@ -18,12 +18,12 @@ public sealed class Play
         Session.Start(eachFrame);
     }
 
-    // A saved game to start from: "key value" pairs, one a line; '_' in a key stands for a space.
+    // A saved game to start from: "key=value" pairs, one a line.
     public static string Saved(string pairs)
     {
         string file = Path.GetTempFileName();
         File.WriteAllLines(file, pairs.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0)
-            .Select(l => l.Substring(0, l.IndexOf(' ')).Replace('_', ' ') + "\t" + l.Substring(l.IndexOf(' ') + 1)));
+            .Select(l => l.Replace('=', '\t')));
         return file;
     }
 
@@ -40,6 +40,13 @@ public sealed class Play
     public static GameObject Find(string name)
     {
         return Object.FindObjectOfType<MenuManager>().GetComponentsInChildren<Transform>().Select(t => t.gameObject).FirstOrDefault(g => g.name == name);
+    }
+
+    // Runs frames until the named object shows, at most that many seconds.
+    public bool WaitFor(string name, float seconds = 20)
+    {
+        for (float t = 0; t < seconds && !Active(name); t += 0.1f) Do("wait 0.1");
+        return Active(name);
     }
 
     // Taps the move until the battle ends or the player's monster faints.

@@ -46,7 +46,7 @@ public class StartTests
     [Fact]
     public void BackAsksToQuitOnTheStartScreenAndClosesTheTopLayerElsewhere()
     {
-        string prefs = Play.Saved("EggsHatched 1\nBlazeUnlocked 1");
+        string prefs = Play.Saved("EggsHatched=1\nBlazeUnlocked=1");
         var play = new Play(prefsFile: prefs);
         play.Do("back");
         Assert.Contains("[dialog] Quit?: Do you want to quit? [YES_NO]", PluginInterface.Printed);

@@ -34,7 +34,7 @@ public class StoreTests
     [Fact]
     public void ShopSellsItemsOfThePlayersLevelForTheRightCurrency()
     {
-        var play = new Play(prefsFile: Play.Saved("EggsHatched 1\nBlazeUnlocked 1\nMoney 100\nGems 5"));
+        var play = new Play(prefsFile: Play.Saved("EggsHatched=1\nBlazeUnlocked=1\nMoney=100\nGems=5"));
         string shop = play.Do("tap ShopPressed", "show");
         Assert.Contains("itemNameText: Potion", shop);
         Assert.Contains("Buy1/Price: 50 <sprite=0>", shop);
@@ -57,7 +57,7 @@ public class StoreTests
     [Fact]
     public void InAppPurchasesAreNotPaidByTheStandInButAPaidOneGrantsItsReward()
     {
-        var play = new Play(prefsFile: Play.Saved("EggsHatched 2\nBlazeUnlocked 1"));
+        var play = new Play(prefsFile: Play.Saved("EggsHatched=2\nBlazeUnlocked=1"));
         string iap = play.Do("tap MoreGemsPressed", "show");
         Assert.Contains("Coins1/Amount: 1,000 | Coins", iap);
         Assert.Contains("Gems3/Amount: 150 | Gems", iap);
@@ -106,11 +106,11 @@ public class StoreTests
     [Fact]
     public void InterstitialsWaitForTheFirstTournamentThenShowEveryThirdCallWithEveryThirdAHouseAd()
     {
-        new Play(prefsFile: Play.Saved("EggsHatched 1\nBlazeUnlocked 1"));
+        new Play(prefsFile: Play.Saved("EggsHatched=1\nBlazeUnlocked=1"));
         MenuManager.Instance.ShowInterstitial();
         Assert.DoesNotContain("[ads] interstitial shown", PluginInterface.Printed);
 
-        var play = new Play(prefsFile: Play.Saved("EggsHatched 1\nBlazeUnlocked 1\nTournamentRed_Tutorial 2"));
+        var play = new Play(prefsFile: Play.Saved("EggsHatched=1\nBlazeUnlocked=1\nTournamentRed Tutorial=2"));
         for (int i = 0; i < 6; i++) MenuManager.Instance.ShowInterstitial();
         Assert.Equal(2, play.Count("[ads] interstitial shown"));
         Assert.False(Play.Active("HouseAd"));
@@ -119,7 +119,7 @@ public class StoreTests
         play.Do("tap CloseClick");
         Assert.False(Play.Active("HouseAd"));
 
-        new Play(prefsFile: Play.Saved("EggsHatched 1\nBlazeUnlocked 1\nTournamentRed_Tutorial 2\nShowAds 0"));
+        new Play(prefsFile: Play.Saved("EggsHatched=1\nBlazeUnlocked=1\nTournamentRed Tutorial=2\nShowAds=0"));
         MenuManager.Instance.ShowInterstitial();
         Assert.DoesNotContain("[ads] interstitial shown", PluginInterface.Printed);
     }

@@ -1,0 +1,64 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class BattleTests
+{
+    const string Veteran = "EggsHatched=2\nBlazeUnlocked=1\nFirstHatchedMonsterType=RED\nTournamentRed Tutorial=2\nTutorialTOURNAMENT_INFO=1\n"
+        + "TutorialFIRST_MOVE=1\nTutorialFIRST_DAMAGE=1\nTutorialPOTION=1\nTutorialSECOND_MOVE=1\nTutorialVICTORY=1\nTutorialTYPE_INFO=1\n";
+
+    // City Cup, round 0 (a level 4 Volt), with Blaze.
+    static Play CityCup(string extra = "", int seed = 1)
+    {
+        var play = new Play(seed, Play.Saved(Veteran + extra));
+        play.Do("tap ShowMapScreen", "tap SmashPressed", "tap PlayButtonPressed#2", "tap ButtonPressed#1", "tap SmashPressed", "wait 4");
+        Assert.True(Play.Active("BattleScreen"));
+        return play;
+    }
+
+    [Fact]
+    public void NewPlayersFirstBattleTeachesTheFirstMoveDamageAndThePotion()
+    {
+        var play = new Play(3, Play.Saved("EggsHatched=1\nBlazeUnlocked=1\nFirstHatchedMonsterType=RED"));
+        play.Do("tap ShowMapScreen", "tap SmashPressed", "tap PlayButtonPressed#1", "wait 3");
+        string intro = play.Do("show");
+        Assert.Contains("FirstMoveTutorial/Text", intro);
+        Assert.Contains("BattleScreen/Move2 (off)", intro);
+        Assert.Contains("MyHealthBar/HealthTxt: 28/28", intro);
+        play.Do("tap Move1");
+        Assert.True(play.WaitFor("FirstDamageTutorial"));
+        Assert.True(play.WaitFor("PotionTutorial"));
+        string low = play.Do("show");
+        Assert.Contains("MyHealthBar/HealthTxt: 5/28", low);
+        Assert.Contains("PotionTutorial/Text", low);
+        string items = play.Do("tap ToggleItemPanel", "show");
+        Assert.Contains("itemNameText: Potion", items);
+        Assert.Contains("ItemPanel/ToggleItemPanel#1 (off)", items);
+        play.Do("tap Pressed", "wait 3");
+        Assert.Contains("MyHealthBar/HealthTxt: 25/28", play.Do("show"));
+        Assert.True(TutorialInfo.CompletedTutorial(TutorialInfo.Tutorial.POTION));
+        Assert.Equal(0, PlayerPrefs.GetInt("ItemPotion", 0));
+        Assert.Equal(0, play.Session.Errors);
+    }
+
+    [Fact]
+    public void TurnsLogMovesAndDamageAndAMoveOnCooldownWaits()
+    {
+        var play = CityCup();
+        string start = play.Do("show");
+        Assert.Contains("EnemyHealthBar/MonsterNameTxt: Volt", start);
+        Assert.Contains("BattleLog/Line4: Battle Commence", start);
+        string held = play.Do("hold Move2 0.4", "show");
+        Assert.Contains("MoveInfoPanel/MoveNameText: Smash", held);
+        play.Do("tap Pressed", "tap Move2", "wait 8");
+        string turn = play.Do("show");
+        Assert.Contains("Blaze<color=#f1eded> used <color=#faca09>Smash<color=#f1eded><color=#f75a5a> (-", turn);
+        Assert.Contains("Volt<color=#f1eded> used", turn);
+        Assert.Contains("Move2/CoolDownText: <sprite=3> 2 TURNS", turn);
+        play.Do("tap Move2", "wait 1");
+        Assert.DoesNotContain("used <color=#faca09>Smash", play.Do("show").Split('\n').Last(l => l.Contains("BattleLog/Line4")));
+        play.Fight();
+        Assert.Contains(PluginInterface.Printed, p => p.StartsWith("[analytics] event Battle "));
+        Assert.Equal(0, play.Session.Errors);
+    }
+}
