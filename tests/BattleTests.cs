@@ -61,4 +61,60 @@ public class BattleTests
         Assert.Contains(PluginInterface.Printed, p => p.StartsWith("[analytics] event Battle "));
         Assert.Equal(0, play.Session.Errors);
     }
+
+    [Fact]
+    public void AFullRampageGoesFirstAndFellsTheBuildings()
+    {
+        var play = CityCup("Blaze RampageValue=28\n");
+        play.Do("tap TriggerRampage", "wait 1");
+        Assert.True(TutorialInfo.CompletedTutorial(TutorialInfo.Tutorial.RAMPAGE));
+        Assert.Contains("Blaze<color=#f1eded> used <color=#faca09>Rampage", play.Do("show"));
+        Transform building = Object.FindObjectOfType<FallBuilding>().transform;
+        float y = building.position.y;
+        play.Do("wait 2");
+        Assert.True(building.position.y < y);
+        Assert.Equal(0, play.Session.Errors);
+    }
+
+    [Fact]
+    public void PauseResumesOrAbandonsToTheTournamentInfo()
+    {
+        var play = CityCup();
+        play.Do("back");
+        Assert.True(Play.Active("PauseScreen"));
+        play.Do("tap CloseClick");
+        Assert.False(Play.Active("PauseScreen"));
+        play.Do("tap PauseClicked", "tap AbandonClick", "wait 1");
+        Assert.Contains("screen TournamentInfoScreen", play.Do("show"));
+        Assert.Equal(0, play.Session.Errors);
+    }
+
+    [Fact]
+    public void AFaintedMonsterCanBeRevivedWithAnItemCoinsGemsOrAVideo()
+    {
+        var play = CityCup("Blaze Level=1\nMoney=150\nGems=5\n");
+        play.Fight();
+        Assert.True(Play.Active("RevivePanel"));
+        Assert.Contains("ReviveText: 150 <sprite=0>", play.Do("show"));
+        int money = SaveData.Money;
+        play.Do("tap ReviveClicked", "wait 2");
+        Assert.Equal(money - 150, SaveData.Money);
+        Assert.Contains("MyHealthBar/HealthTxt: 5/10", play.Do("show"));
+        play.Fight();
+        Assert.True(Play.Active("RevivePanel"));
+        Assert.False(Play.Active("ReviveClicked"));
+        play.Do("tap FullReviveClicked", "wait 2");
+        Assert.Equal(0, SaveData.Gems);
+        Assert.Contains("MyHealthBar/HealthTxt: 10/10", play.Do("show"));
+        play.Fight();
+        play.Do("tap VideoClicked", "wait 2");
+        Assert.Contains("[ads] rewarded video Revive shown", PluginInterface.Printed);
+        play.Fight();
+        Assert.False(Play.Active("VideoClicked"));
+        play.Do("tap FullReviveClicked");
+        Assert.True(Play.Active("IAPScreen"));
+        play.Do("tap CloseClick", "wait 11");
+        Assert.Contains("Defeat: Defeat", play.Do("show"));
+        Assert.Equal(0, play.Session.Errors);
+    }
 }
