@@ -11,6 +11,7 @@ public class ShopScreen : Menu
     {
         base.MyStart();
         SetUpItems();
+        SaveData.PlayerLevelChanged += SetUpItems;
     }
 
 
