@@ -1,0 +1,66 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+public class GauntletTests
+{
+    const string Veteran = "EggsHatched=2\nBlazeUnlocked=1\nFirstHatchedMonsterType=RED\nTournamentRed Tutorial=2\n"
+        + "TutorialFIRST_MOVE=1\nTutorialFIRST_DAMAGE=1\nTutorialPOTION=1\nTutorialSECOND_MOVE=1\nTutorialVICTORY=1\nTutorialTYPE_INFO=1\n";
+
+    [Fact]
+    public void TheGauntletIsHiddenUntilALostRoundUnlocksIt()
+    {
+        var play = new Play(prefsFile: Play.Saved(Veteran));
+        Assert.Contains("GauntlettClicked is not active", play.Do("tap ShowMapScreen", "tap GauntlettClicked"));
+    }
+
+    [Fact]
+    public void AGauntletRunFightsRisingFoesWithPerksAndEndsWithTheirXP()
+    {
+        var play = new Play(2, Play.Saved(Veteran + "UnlockedGauntlett=1\nBlaze Level=3"));
+        string select = play.Do("tap ShowMapScreen", "tap GauntlettClicked", "show");
+        Assert.DoesNotContain("Opponent/Text", select);
+        string info = play.Do("tap ButtonPressed#1", "show");
+        Assert.Contains("CharacterInfoScreen/SmashPressed", info);
+        Assert.Contains("CharacterInfoScreen/Close", info);
+        play.Do("tap SmashPressed", "wait 4");
+        Assert.Equal(15, MonsterPrefabs.Instance.CommonMonsters[0].EnergyRemaining);
+        Assert.Contains("EnemyHealthBar/levelTxt: 1", play.Do("show"));
+        Assert.True(Play.Active("GauntletInfo"));
+        play.Do("tap Close");
+        int perks = 0;
+        while (!Play.Active("RevivePanel") && perks < 10)
+        {
+            play.Fight();
+            if (!Play.Active("GauntlettPerkPanel")) continue;
+            string[] offered = Regex.Matches(play.Do("show"), @"Perk\d: (.*)").Select(m => m.Groups[1].Value.Trim()).ToArray();
+            Assert.Equal(3, offered.Distinct().Count());
+            perks++;
+            play.Do("tap Trigger1", "wait 1");
+            Assert.False(Play.Active("GauntlettPerkPanel"));
+            Assert.Contains("EnemyHealthBar/levelTxt: " + (perks + 1), play.Do("show"));
+        }
+        Assert.InRange(perks, 1, 9);
+        int xp = PlayerPrefs.GetInt("Blaze XP", 0), level = MonsterPrefabs.Instance.CommonMonsters[0].Level;
+        play.Do("tap NoThanksClicked");
+        Assert.True(play.WaitFor("GauntlettCompleteContinue", 30));
+        string end = play.Do("show");
+        Assert.Contains("GauntlettComplete: Gauntlet Complete", end);
+        int[] rewards = Regex.Matches(end, @"xpText: (\d+)xp").Select(m => int.Parse(m.Groups[1].Value)).ToArray();
+        Assert.Equal(Enumerable.Range(0, perks).Select(i => 100 + 15 * i), rewards);
+        Assert.Equal(perks + 1, Play.Find("DefeatedList").transform.Cast<Transform>().Count());
+        Assert.True(PlayerPrefs.GetInt("Blaze XP", 0) > xp || MonsterPrefabs.Instance.CommonMonsters[0].Level > level);
+        Assert.Contains("screen MapScreen", play.Do("tap GauntlettCompleteContinue", "wait 1", "show"));
+        Assert.Equal(0, play.Session.Errors);
+    }
+
+    [Fact]
+    public void AbandoningAGauntletReturnsToTheMap()
+    {
+        var play = new Play(prefsFile: Play.Saved(Veteran + "UnlockedGauntlett=1"));
+        play.Do("tap ShowMapScreen", "tap GauntlettClicked", "tap ButtonPressed#1", "tap SmashPressed", "wait 4", "tap Close", "tap PauseClicked", "tap AbandonClick", "wait 1");
+        Assert.Contains("screen MapScreen", play.Do("show"));
+        Assert.Equal(0, play.Session.Errors);
+    }
+}
