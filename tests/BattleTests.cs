@@ -117,4 +117,23 @@ public class BattleTests
         Assert.Contains("Defeat: Defeat", play.Do("show"));
         Assert.Equal(0, play.Session.Errors);
     }
+
+    [Fact]
+    public void ItemsOfThePlayersLevelAreBoughtInTheirPanelAndUsed()
+    {
+        var play = CityCup("Money=80\n");
+        string items = play.Do("tap ToggleItemPanel", "show");
+        Assert.Contains("itemNameText: Shield", items);
+        Assert.DoesNotContain("itemNameText: Antidote", items);
+        play.Do("tap Pressed#1");
+        Assert.True(Play.Active("BuyItemPanel"));
+        play.Do("tap Buy1");
+        Assert.False(Play.Active("BuyItemPanel"));
+        Assert.Equal(0, SaveData.Money);
+        play.Do("tap Pressed#1", "wait 3");
+        Assert.Contains("used <color=#37e5f5>Shield", play.Do("show"));
+        Assert.Contains("MyHealthBar/HealthTxt: 28/28<color=\"blue\"> (5)", play.Do("show"));
+        Assert.Equal(0, PlayerPrefs.GetInt("ItemShield", 0));
+        Assert.Equal(0, play.Session.Errors);
+    }
 }
