@@ -110,7 +110,7 @@ public static class SceneLoader
         if (t.IsValueType)
         {
             object s = Activator.CreateInstance(t);
-            FieldInfo[] parts = t.GetFields(BindingFlags.Instance | BindingFlags.Public);
+            FieldInfo[] parts = t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             float[] values = v.EnumerateArray().Select(x => x.GetSingle()).ToArray();
             for (int i = 0; i < values.Length; i++) parts[i].SetValue(s, values[i]);
             return s;

@@ -4,13 +4,10 @@ using Xunit;
 
 public class BattleTests
 {
-    const string Veteran = "EggsHatched=2\nBlazeUnlocked=1\nFirstHatchedMonsterType=RED\nTournamentRed Tutorial=2\nTutorialTOURNAMENT_INFO=1\n"
-        + "TutorialFIRST_MOVE=1\nTutorialFIRST_DAMAGE=1\nTutorialPOTION=1\nTutorialSECOND_MOVE=1\nTutorialVICTORY=1\nTutorialTYPE_INFO=1\n";
-
     // City Cup, round 0 (a level 4 Volt), with Blaze.
     static Play CityCup(string extra = "", int seed = 1)
     {
-        var play = new Play(seed, Play.Saved(Veteran + extra));
+        var play = new Play(seed, Play.Saved(Play.Veteran + extra));
         play.Do("tap ShowMapScreen", "tap SmashPressed", "tap PlayButtonPressed#2", "tap ButtonPressed#1", "tap SmashPressed", "wait 4");
         Assert.True(Play.Active("BattleScreen"));
         return play;

@@ -5,20 +5,17 @@ using Xunit;
 
 public class GauntletTests
 {
-    const string Veteran = "EggsHatched=2\nBlazeUnlocked=1\nFirstHatchedMonsterType=RED\nTournamentRed Tutorial=2\n"
-        + "TutorialFIRST_MOVE=1\nTutorialFIRST_DAMAGE=1\nTutorialPOTION=1\nTutorialSECOND_MOVE=1\nTutorialVICTORY=1\nTutorialTYPE_INFO=1\n";
-
     [Fact]
     public void TheGauntletIsHiddenUntilALostRoundUnlocksIt()
     {
-        var play = new Play(prefsFile: Play.Saved(Veteran));
+        var play = new Play(prefsFile: Play.Saved(Play.Veteran));
         Assert.Contains("GauntlettClicked is not active", play.Do("tap ShowMapScreen", "tap GauntlettClicked"));
     }
 
     [Fact]
     public void AGauntletRunFightsRisingFoesWithPerksAndEndsWithTheirXP()
     {
-        var play = new Play(2, Play.Saved(Veteran + "UnlockedGauntlett=1\nBlaze Level=3"));
+        var play = new Play(2, Play.Saved(Play.Veteran + "UnlockedGauntlett=1\nBlaze Level=3"));
         string select = play.Do("tap ShowMapScreen", "tap GauntlettClicked", "show");
         Assert.DoesNotContain("Opponent/Text", select);
         string info = play.Do("tap ButtonPressed#1", "show");
@@ -58,7 +55,7 @@ public class GauntletTests
     [Fact]
     public void AbandoningAGauntletReturnsToTheMap()
     {
-        var play = new Play(prefsFile: Play.Saved(Veteran + "UnlockedGauntlett=1"));
+        var play = new Play(prefsFile: Play.Saved(Play.Veteran + "UnlockedGauntlett=1"));
         play.Do("tap ShowMapScreen", "tap GauntlettClicked", "tap ButtonPressed#1", "tap SmashPressed", "wait 4", "tap Close", "tap PauseClicked", "tap AbandonClick", "wait 1");
         Assert.Contains("screen MapScreen", play.Do("show"));
         Assert.Equal(0, play.Session.Errors);

@@ -4,12 +4,10 @@ using Xunit;
 
 public class MapTests
 {
-    const string AfterTutorial = "EggsHatched=2\nBlazeUnlocked=1\nFirstHatchedMonsterType=RED\nTournamentRed Tutorial=2\nTutorialTOURNAMENT_INFO=1\n";
-
     [Fact]
     public void MapShowsTheFirstUnfinishedTournamentAndMovesBetweenFlags()
     {
-        var play = new Play(prefsFile: Play.Saved(AfterTutorial + "Blaze energyRemaining=10"));
+        var play = new Play(prefsFile: Play.Saved(Play.Veteran + "Blaze energyRemaining=10"));
         string map = play.Do("tap MapPressed", "wait 0.1", "show");
         Assert.Contains("tournamentNameText: City Cup", map);
         Assert.Contains("tournamentRewardText: Reward: 150-200XP", map);
@@ -33,7 +31,7 @@ public class MapTests
     [Fact]
     public void TournamentInfoListsRoundsHighestFirstAndOnlyReachedOnesArePlayable()
     {
-        var play = new Play(prefsFile: Play.Saved(AfterTutorial + "Blaze energyRemaining=3"));
+        var play = new Play(prefsFile: Play.Saved(Play.Veteran + "Blaze energyRemaining=3"));
         string info = play.Do("tap ShowMapScreen", "tap SmashPressed", "show");
         Assert.Contains("fightsCompleted: Fights Completed: 0/3", info);
         Assert.True(info.IndexOf("RoundNumberText: Level 6") < info.IndexOf("RoundNumberText: Level 4"));

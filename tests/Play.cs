@@ -18,6 +18,10 @@ public sealed class Play
         Session.Start(eachFrame);
     }
 
+    // A player with one monster past every tutorial and the first tournament.
+    public const string Veteran = "EggsHatched=2\nBlazeUnlocked=1\nFirstHatchedMonsterType=RED\nTournamentRed Tutorial=2\nTutorialTOURNAMENT_INFO=1\n"
+        + "TutorialFIRST_MOVE=1\nTutorialFIRST_DAMAGE=1\nTutorialPOTION=1\nTutorialSECOND_MOVE=1\nTutorialVICTORY=1\nTutorialTYPE_INFO=1\n";
+
     // A saved game to start from: "key=value" pairs, one a line.
     public static string Saved(string pairs)
     {

@@ -4,12 +4,9 @@ using Xunit;
 
 public class RewardTests
 {
-    const string Veteran = "EggsHatched=2\nBlazeUnlocked=1\nFirstHatchedMonsterType=RED\nTutorialTOURNAMENT_INFO=1\nTutorialFIRST_MOVE=1\n"
-        + "TutorialFIRST_DAMAGE=1\nTutorialPOTION=1\nTutorialSECOND_MOVE=1\nTutorialVICTORY=1\nTutorialTYPE_INFO=1\n";
-
     static Play Round(string saved, int slot, int seed = 1)
     {
-        var play = new Play(seed, Play.Saved(Veteran + saved));
+        var play = new Play(seed, Play.Saved(Play.Veteran + saved));
         play.Do("tap ShowMapScreen", "tap SmashPressed", "tap PlayButtonPressed#" + slot, "tap ButtonPressed#1", "tap SmashPressed", "wait 4");
         play.Fight();
         return play;
@@ -18,7 +15,7 @@ public class RewardTests
     [Fact]
     public void AWinPaysTheRoundAndItsFirstWinBonusAndOpensTheNextRound()
     {
-        var play = Round("TournamentRed Tutorial=2\n", 2);
+        var play = Round("", 2);
         Assert.True(play.WaitFor("ReturnToTournamentInfoScreen"));
         string won = play.Do("show");
         Assert.Contains("Victory: Victory", won);
@@ -41,7 +38,7 @@ public class RewardTests
     [Fact]
     public void ALossHalvesTheXPAndOffersARematchAndTheGauntlet()
     {
-        var play = Round("TournamentRed Tutorial=2\nBlaze Level=1\nBlaze energyRemaining=5\n", 2);
+        var play = Round("Blaze Level=1\nBlaze energyRemaining=5\n", 2);
         play.Do("tap NoThanksClicked");
         Assert.True(play.WaitFor("RematchClicked"));
         string lost = play.Do("show");
@@ -82,7 +79,7 @@ public class RewardTests
     [Fact]
     public void APlayerLevelUpOpensABoxOfCoinsAndAnItemAndUnlocksShopItems()
     {
-        var play = Round("TournamentRed Tutorial=2\nPlayerXP=90\n", 2);
+        var play = Round("PlayerXP=90\n", 2);
         Assert.True(play.WaitFor("ClaimClicked"));
         Assert.Equal(1, SaveData.PlayerLevel);
         int money = SaveData.Money;

@@ -39,15 +39,15 @@ namespace UnityEngine
     [Serializable]
     public struct Vector4
     {
-        public float x, y, z, w;
+        internal float x, y, z, w;
         public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
     }
 
     [Serializable]
     public struct Quaternion
     {
-        public float x, y, z, w;
-        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        internal float x, y, z, w;
+        internal Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
         public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
 
         // Unity's order: z first, then x, then y.

@@ -123,7 +123,7 @@ namespace UnityEngine.UI
     public class Slider : Selectable
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
-        public SliderEvent onValueChanged = new SliderEvent();
+        [SerializeField] internal SliderEvent onValueChanged = new SliderEvent();
         [SerializeField] float m_Value;
 
         public float value
@@ -227,7 +227,7 @@ namespace TMPro
     public class TMP_Dropdown : Selectable
     {
         [Serializable] public class DropdownEvent : UnityEvent<int> { }
-        public DropdownEvent onValueChanged = new DropdownEvent();
+        [SerializeField] internal DropdownEvent onValueChanged = new DropdownEvent();
         [SerializeField] int m_Value;
 
         public int value
