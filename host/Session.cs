@@ -53,7 +53,7 @@ public class Session
         {
             Command(w);
         }
-        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
+        catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException)
         {
             output.WriteLine("usage: tap|hold|set NAME[#n] ..., drag DX DY, back, answer yes|no|ok, wait SECONDS, pause, resume, show, quit");
         }
