@@ -133,4 +133,32 @@ public class BattleTests
         Assert.Equal(0, PlayerPrefs.GetInt("ItemShield", 0));
         Assert.Equal(0, play.Session.Errors);
     }
+
+    [Fact]
+    public void MovesPutTheFoeToSleepAndShieldTheUser()
+    {
+        var play = CityCup("MagmaUnlocked=1\nMagma Level=6\n");
+        Assert.True(Play.Active("advantage"));
+        Assert.False(Play.Active("neutral"));
+        play.Do("tap Move3", "wait 9");
+        string asleep = play.Do("show");
+        Assert.Contains("Magma<color=#f1eded> used <color=#faca09>Lullaby", asleep);
+        Assert.True(asleep.Contains("Volt<color=#f1eded> is asleep") || asleep.Contains("Volt<color=#f1eded> woke up"));
+        play.Do("tap Move4", "wait 9");
+        Assert.Contains("MyHealthBar/HealthTxt: ", play.Do("show"));
+        Assert.Contains("<color=\"blue\"> (5)", play.Do("show"));
+        Assert.Equal(0, play.Session.Errors);
+    }
+
+    [Fact]
+    public void TheFoeUsesItsScriptedItemOnItsTurnAndKeepsItForTheNextBattle()
+    {
+        var play = new Play(1, Play.Saved(Play.Veteran + "TournamentCity Cup=1"));
+        play.Do("tap ShowMapScreen", "tap SmashPressed", "tap PlayButtonPressed#1", "tap ButtonPressed#1", "tap SmashPressed", "wait 4");
+        Assert.Contains("EnemyHealthBar/MonsterNameTxt: Frost", play.Do("show"));
+        string log = play.Do("tap Move1", "wait 8", "tap Move1", "wait 8", "show");
+        Assert.Contains("Frost<color=#f1eded> used <color=#37e5f5>Shield", log);
+        Assert.Single(Tournaments.Instance.TournamentList[1].Rounds[1].EnemyController.AIItems);
+        Assert.Equal(0, play.Session.Errors);
+    }
 }
