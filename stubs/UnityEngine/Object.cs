@@ -38,7 +38,6 @@ namespace UnityEngine
             GameObject copy = (GameObject)map[source];
             copy.name = source.name + "(Clone)";
             Transform t = copy.transform, s = source.transform;
-            t.parent_ = null;
             if (parent != null) t.SetParentRaw(parent);
             if (worldPositionStays) { t.position = s.position; t.rotation = s.rotation; }
             EngineLoop.Refresh(copy);
