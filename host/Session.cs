@@ -170,14 +170,14 @@ public class Session
     {
         string[] parts = spec.Split('#');
         int n = parts.Length > 1 ? int.Parse(parts[1]) : 0;
-        List<GameObject> all = EngineLoop.SceneObjects().Where(go => take(go) && (Path(go) == parts[0] || Path(go).EndsWith("/" + parts[0]))).ToList();
+        List<GameObject> all = EngineLoop.SceneObjects().Where(go => take(go) && (PathOf(go) == parts[0] || PathOf(go).EndsWith("/" + parts[0]))).ToList();
         List<GameObject> active = all.Where(go => go.activeInHierarchy).ToList();
         if (n < active.Count) return active[n];
         output.WriteLine(all.Count > active.Count ? spec + " is not active" : "no " + spec + " here");
         return null;
     }
 
-    static string Path(GameObject go) { return go.transform.parent == null ? go.name : Path(go.transform.parent.gameObject) + "/" + go.name; }
+    static string PathOf(GameObject go) { return go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name; }
 
     static string Name(GameObject go) { return go.name; }
 
@@ -194,14 +194,14 @@ public class Session
         foreach (GameObject go in scene)
         {
             foreach (TMP_Text text in go.components.OfType<TMP_Text>())
-                if (text.enabled && text.text.Length > 0) output.WriteLine("  " + Path(go) + ": " + text.text.Replace(Environment.NewLine, " | ").Replace("\n", " | "));
-            if (go.GetComponent<Slider>() is Slider slider) output.WriteLine("  [slider] " + Path(go) + " = " + slider.value);
-            if (go.GetComponent<TMP_Dropdown>() is TMP_Dropdown dropdown) output.WriteLine("  [dropdown] " + Path(go) + " = " + dropdown.value);
+                if (text.enabled && text.text.Length > 0) output.WriteLine("  " + PathOf(go) + ": " + text.text.Replace(Environment.NewLine, " | ").Replace("\n", " | "));
+            if (go.GetComponent<Slider>() is Slider slider) output.WriteLine("  [slider] " + PathOf(go) + " = " + slider.value);
+            if (go.GetComponent<TMP_Dropdown>() is TMP_Dropdown dropdown) output.WriteLine("  [dropdown] " + PathOf(go) + " = " + dropdown.value);
             if (!Tappable(go)) continue;
             seen.TryGetValue(go.name, out int n);
             seen[go.name] = n + 1;
             Button b = go.GetComponent<Button>();
-            output.WriteLine("  [button] " + Path(go) + (n > 0 ? "#" + n : "") + (b != null && (!b.enabled || !b.interactable) ? " (off)" : ""));
+            output.WriteLine("  [button] " + PathOf(go) + (n > 0 ? "#" + n : "") + (b != null && (!b.enabled || !b.interactable) ? " (off)" : ""));
         }
     }
 }
