@@ -170,7 +170,7 @@ public class Session
     {
         string[] parts = spec.Split('#');
         int n = parts.Length > 1 ? int.Parse(parts[1]) : 0;
-        List<GameObject> all = EngineLoop.SceneObjects().Where(go => take(go) && (PathOf(go) == parts[0] || PathOf(go).EndsWith("/" + parts[0]))).ToList();
+        List<GameObject> all = EngineLoop.SceneObjects().Where(go => take(go) && ("/" + PathOf(go)).EndsWith("/" + parts[0])).ToList();
         List<GameObject> active = all.Where(go => go.activeInHierarchy).ToList();
         if (n < active.Count) return active[n];
         output.WriteLine(all.Count > active.Count ? spec + " is not active" : "no " + spec + " here");
@@ -179,14 +179,12 @@ public class Session
 
     static string PathOf(GameObject go) { return go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name; }
 
-    static string Name(GameObject go) { return go.name; }
-
     public void Show()
     {
         output.WriteLine("screen " + (MenuManager.Instance != null ? MenuManager.Instance.GetCurrentScreenName() : "-"));
         List<GameObject> scene = EngineLoop.SceneObjects().Where(go => go.activeInHierarchy).ToList();
         string[] panels = scene.Where(go => go.components.Any(c => c is MonoBehaviour && !(c is Menu) && c.GetType().Name == go.name
-            && (go.name.EndsWith("Panel") || go.name.EndsWith("Screen")))).Select(Name).ToArray();
+            && (go.name.EndsWith("Panel") || go.name.EndsWith("Screen")))).Select(go => go.name).ToArray();
         if (panels.Length > 0) output.WriteLine("panels " + string.Join(", ", panels));
         if (AVMsgBox.IsShowingDialog()) output.WriteLine("dialog " + AVMsgBox.title + ": " + AVMsgBox.text.Replace(Environment.NewLine, " ") + " [" + AVMsgBox.type + "]");
         output.WriteLine("coins " + SaveData.Money + ", gems " + SaveData.Gems + ", level " + SaveData.PlayerLevel);
