@@ -44,8 +44,8 @@ public class BattleLog : MonoBehaviour
         rect.preferredHeight = SaveData.BattleLogLines * 50;
         for (int i = 0; i < Lines.Length; i++)
         {
-            // Only the first BattleLogLines entries stay active; the rest are hidden.
-            Lines[i].gameObject.SetActive(i < SaveData.BattleLogLines);
+            // Only the last BattleLogLines entries, which hold the newest text, stay active.
+            Lines[i].gameObject.SetActive(i >= Lines.Length - SaveData.BattleLogLines);
         }
     }
 

@@ -128,12 +128,12 @@ public class MenuManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// On pause, schedules the next two Mondays and Saturdays at 12:00 local time; on resume,
+    /// On pause, with notifications on, schedules the next two Mondays and Saturdays at 12:00 local time; on resume,
     /// cancels all pending notifications.
     /// </summary>
     private void OnApplicationPause(bool pause)
     {
-        if (pause)
+        if (pause && SaveData.Notifications)
         {
             var offset = (12);
 
@@ -171,7 +171,7 @@ public class MenuManager : MonoBehaviour {
             PluginInterface.NativeInstance.SetNotification(monDate.AddDays(7), "Monster Battles" + msgSmash, "Get Your Monday off to a SMASHY start!", 2);
             PluginInterface.NativeInstance.SetNotification(saturdaySnd.AddDays(7), "Monster Pack Sale " + msgDollar, "This weekend ONLY double currency!", 3);
         }
-        else
+        else if (!pause)
         {
             PluginInterface.NativeInstance.CancelNotifications();
         }

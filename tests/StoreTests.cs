@@ -104,6 +104,15 @@ public class StoreTests
     }
 
     [Fact]
+    public void WithNotificationsOffPauseSchedulesNone()
+    {
+        var play = new Play();
+        play.Do("tap ShowSettingsScreen", "tap NotificationToggle", "back", "pause");
+        Assert.Empty(PluginInterface.NativeInstance.Scheduled);
+        Assert.DoesNotContain(PluginInterface.Printed, p => p.Contains(" 12:00 #"));
+    }
+
+    [Fact]
     public void InterstitialsWaitForTheFirstTournamentThenShowEveryThirdCallWithEveryThirdAHouseAd()
     {
         new Play(prefsFile: Play.Saved("EggsHatched=1\nBlazeUnlocked=1"));
