@@ -60,9 +60,10 @@ public class EnergyRefiller : MonoBehaviour
         TimeSpan timeDifference = nextFreeEnergy - DateTime.Now;
 
         // Sleeps until about 3 seconds before the due time, then checks every frame so the grant
-        // lands on time. A negative wait returns at once.
+        // lands on time. A negative wait returns at once. The check reads the current stamp, which
+        // GetTimeToRefill moves on when it grants the energy first.
         yield return new WaitForSeconds((int)timeDifference.TotalSeconds - 3);
-        while (DateTime.Now < nextFreeEnergy)
+        while (DateTime.Now < lastFreeEnergy.AddMinutes(MINUTES_PER_ENERGY))
         {
             yield return new WaitForEndOfFrame();
         }

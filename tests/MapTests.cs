@@ -65,4 +65,15 @@ public class MapTests
         new Play(prefsFile: Play.Saved("EggsHatched=1\nBlazeUnlocked=1\nBlaze energyRemaining=10\nlastFreeEnergy=" + stamp));
         Assert.Equal(13, MonsterPrefabs.Instance.CommonMonsters[0].EnergyRemaining);
     }
+
+    [Fact]
+    public void WithTheMapOpenAnEnergyComingDueIsGivenOnce()
+    {
+        string stamp = System.DateTime.Now.AddSeconds(-299).ToString();
+        var play = new Play(prefsFile: Play.Saved("EggsHatched=1\nBlazeUnlocked=1\nBlaze energyRemaining=10\nlastFreeEnergy=" + stamp));
+        play.Do("tap MapPressed", "wait 0.1");
+        System.Threading.Thread.Sleep(1500);
+        play.Do("wait 0.1");
+        Assert.Equal(11, MonsterPrefabs.Instance.CommonMonsters[0].EnergyRemaining);
+    }
 }
