@@ -307,7 +307,8 @@ public class Monster : MonoBehaviour
     {
         get
         {
-            return ValueForStat( SpeedCurve );
+            float m = GetStatusEffectsSpeedMultiplyer();
+            return (int)( ValueForStat( SpeedCurve ) * m );
         }
     }
 
@@ -646,13 +647,14 @@ public class Monster : MonoBehaviour
             // Consume rampage if it is a rampage move
             if( move == Rampage )
             {
-                // Spends exactly one bar, rounded up. With a double rampage stored, one bar
-                // remains afterwards.
+                // Spends exactly one bar, rounded up, and saves the rest. With a double rampage
+                // stored, one bar remains afterwards.
                 rampageValue -= (int)Mathf.Ceil( rampageLimit * MaxHealth );
                 if( rampageValue < 0 )
                 {
                     rampageValue = 0;
                 }
+                PlayerPrefs.SetInt( CharacterName + " RampageValue", rampageValue );
 
                 // Destory any buildings near the monster
                 battleStage.RampageDestroyBuildings();
@@ -1660,6 +1662,16 @@ public class Monster : MonoBehaviour
     }
 
 
+
+    private float GetStatusEffectsSpeedMultiplyer()
+    {
+        float multiply = 1f;
+        foreach( StatusEffect s in statusEffects )
+        {
+            multiply *= s.SpeedMultiplyer;
+        }
+        return multiply;
+    }
 
     private float GetStatusEffectsCriticalHitMultiplyer()
     {

@@ -60,7 +60,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void AFullRampageGoesFirstAndFellsTheBuildings()
+    public void AFullRampageGoesFirstFellsTheBuildingsAndStaysSpent()
     {
         var play = CityCup("Blaze RampageValue=28\n");
         play.Do("tap TriggerRampage", "wait 1");
@@ -70,7 +70,42 @@ public class BattleTests
         float y = building.position.y;
         play.Do("wait 2");
         Assert.True(building.position.y < y);
+        Assert.Equal(0, PlayerPrefs.GetInt("Blaze RampageValue", -1));
         Assert.Equal(0, play.Session.Errors);
+    }
+
+    [Fact]
+    public void AShortBattleLogShowsTheNewestLines()
+    {
+        var play = CityCup("BattleLogLines=2\n");
+        string log = play.Do("tap Move1", "wait 8", "show");
+        Assert.Contains("BattleLog/Line4: ", log);
+        Assert.DoesNotContain("BattleLog/Line2", log);
+    }
+
+    [Fact]
+    public void AMoveCanMiss()
+    {
+        var play = CityCup("", 4);
+        Assert.Contains("Smash<color=#f1eded> missed", play.Do("tap Move2", "wait 8", "show"));
+    }
+
+    [Fact]
+    public void TheFoeHealsWhenItsHealthFallsToItsThreshold()
+    {
+        var play = CityCup("", 3);
+        string seen = "";
+        for (int i = 0; i < 6 && Play.Active("BattleScreen"); i++) seen += play.Do("tap Move1", "wait 4", "show");
+        Assert.Contains("Volt<color=#f1eded> used <color=#faca09>Recover", seen);
+    }
+
+    [Fact]
+    public void HoldingTheReviveTimerRunsItOutSooner()
+    {
+        var play = CityCup("Blaze Level=1\n");
+        play.Fight();
+        play.Do("hold Press 5");
+        Assert.Contains("Defeat: Defeat", play.Do("show"));
     }
 
     [Fact]

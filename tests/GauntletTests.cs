@@ -53,6 +53,17 @@ public class GauntletTests
     }
 
     [Fact]
+    public void ASpeedPerkRaisesTheMonstersSpeed()
+    {
+        var play = new Play(6, Play.Saved(Play.Veteran + "UnlockedGauntlett=1\nBlaze Level=3"));
+        play.Do("tap ShowMapScreen", "tap GauntlettClicked", "tap ButtonPressed#1", "tap SmashPressed", "wait 4", "tap Close");
+        play.Fight();
+        Assert.Contains("Perk1: Speed Up", play.Do("show"));
+        string stats = play.Do("tap Trigger1", "wait 1", "show").Split('\n').First(l => l.Contains("myMonsterStats"));
+        Assert.EndsWith("SPEED: <pos=65%>22", stats.Trim());
+    }
+
+    [Fact]
     public void AbandoningAGauntletReturnsToTheMap()
     {
         var play = new Play(prefsFile: Play.Saved(Play.Veteran + "UnlockedGauntlett=1"));
