@@ -128,8 +128,9 @@ public class MenuManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// On pause, with notifications on, schedules the next two Mondays and Saturdays at 12:00 local time; on resume,
+    /// On pause, schedules the next two Mondays and Saturdays at 12:00 local time; on resume,
     /// cancels all pending notifications.
+    /// With notifications off, pause schedules nothing.
     /// </summary>
     private void OnApplicationPause(bool pause)
     {
