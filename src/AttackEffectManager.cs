@@ -91,11 +91,11 @@ public class AttackEffectManager : MonoBehaviour
                 StartCoroutine(FastLines.PlayEffect()); 
                 break;
             case AttackEffects.FIREWORK:
-                AudioManager.Instance.PlayChargeRampageSound();
+                AudioManager.Instance.PlayFireworkSound();
                 StartCoroutine(FireWork.PlayEffect(attachPoint, position, rotation));
                 break;
             case AttackEffects.GROUND_SMASH: 
-                StartCoroutine(GroundSmashDouble.PlayEffect()); 
+                StartCoroutine(GroundSmash.PlayEffect()); 
                 break;
             case AttackEffects.GROUND_SMASH_DOUBLE: 
                 StartCoroutine(GroundSmashDouble.PlayEffect()); 

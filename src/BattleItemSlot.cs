@@ -81,6 +81,7 @@ public class BattleItemSlot : MonoBehaviour
     {
         canvasGroup.alpha = 0.2f;
         buyBtn.interactable = false;
+        useBtn.interactable = false;
     }
 
     /// <summary>

@@ -147,12 +147,13 @@ public class BattleScreen : Menu
 		this.moveButton3.SetMove(this.myMonster.Move3);
 		this.moveButton4.SetMove(this.myMonster.Move4);
 		this.rampagebar.SetMonster(this.myMonster);
-		// Clearing the delegate drops handlers from an earlier link. In the gauntlet this method
-		// runs again for each new foe on the same player monster, so critical hits are not
-		// reported twice.
+		// Clearing the delegates drops handlers from an earlier link. In the gauntlet this method
+		// runs again for each new foe on the same player monster, so critical hits and misses are
+		// not reported twice.
 		this.myMonster.CriticalHitLanded = null;
 		this.myMonster.CriticalHitLanded += this.CriticalHitLanded;
 		this.enemyMonster.CriticalHitLanded += this.CriticalHitLanded;
+		this.myMonster.MoveMissed = null;
 		this.myMonster.MoveMissed += this.MoveMissed;
 		this.enemyMonster.MoveMissed += this.MoveMissed;
 		this.myMonster.SetEnemy(this.enemyMonster);
@@ -212,7 +213,7 @@ public class BattleScreen : Menu
 		{
 			foreach (StatusEffectManager.StatusEffects effect2 in item.EffectOnEnemy)
 			{
-				yield return base.StartCoroutine(this.enemyMonster.StatusEffectmanager.PlayStatusEffect(effect2, this.myMonster.monsterMaterial));
+				yield return base.StartCoroutine(this.enemyMonster.StatusEffectmanager.PlayStatusEffect(effect2, this.enemyMonster.monsterMaterial));
 			}
 		}
 		this.CurrentTurnPhase = BattleScreen.TurnPhase.AwaitingInput;
@@ -240,7 +241,7 @@ public class BattleScreen : Menu
 		{
 			foreach (StatusEffectManager.StatusEffects effect in item.EffectOnMe)
 			{
-				yield return base.StartCoroutine(this.enemyMonster.StatusEffectmanager.PlayStatusEffect(effect, this.myMonster.monsterMaterial));
+				yield return base.StartCoroutine(this.enemyMonster.StatusEffectmanager.PlayStatusEffect(effect, this.enemyMonster.monsterMaterial));
 			}
 		}
 		if (item.EffectOnEnemy.Length > 0)
@@ -576,10 +577,10 @@ public class BattleScreen : Menu
 			else if (this.CurrentTurnPhase != BattleScreen.TurnPhase.WaitOnRevive && this.CurrentTurnPhase != BattleScreen.TurnPhase.BattleOver)
 			{
 				yield return base.StartCoroutine(this.PlayerTurn(playerMove));
-			}
-			if (this.CurrentTurnPhase == BattleScreen.TurnPhase.GauntlettNewEnemy)
-			{
-				this.SpawnNextGauntlettMonster();
+				if (this.CurrentTurnPhase == BattleScreen.TurnPhase.GauntlettNewEnemy)
+				{
+					this.SpawnNextGauntlettMonster();
+				}
 			}
 		}
 		// A defeated gauntlet foe is replaced first, then the turn waits here until TriggerPerk
@@ -596,15 +597,16 @@ public class BattleScreen : Menu
 			}
 		}
 		// A new player whose monster is down to 5 health or less gets a free potion and the potion
-		// tutorial. This takes the place of the normal return to input.
-		if (!TutorialInfo.CompletedTutorial(TutorialInfo.Tutorial.POTION) && this.myMonster.CurrentHealth <= 5)
+		// tutorial. This takes the place of the normal return to input. A fainted monster waits on
+		// the revive panel instead.
+		if (!TutorialInfo.CompletedTutorial(TutorialInfo.Tutorial.POTION) && this.myMonster.CurrentHealth <= 5 && this.CurrentTurnPhase != BattleScreen.TurnPhase.WaitOnRevive)
 		{
 			this.CurrentTurnPhase = BattleScreen.TurnPhase.PotionTutorial;
 			MenuManager.Instance.ItemShopScreen.GiveFreePotion();
 			this.potionTutorial.SetActive(true);
 			this.itemButton.gameObject.AddComponent<PulseButton>();
 		}
-		else if (this.CurrentTurnPhase != BattleScreen.TurnPhase.BattleOver)
+		else if (this.CurrentTurnPhase != BattleScreen.TurnPhase.BattleOver && this.CurrentTurnPhase != BattleScreen.TurnPhase.WaitOnRevive)
 		{
 			// The second move tutorial is marked complete as soon as it is shown, so it appears in
 			// one battle at most.
@@ -682,12 +684,16 @@ public class BattleScreen : Menu
 		}
 		yield return new WaitForSeconds(1f);
 		// An enemy already at 0 health when the player revives means the foe fell in the same
-		// turn, so it moves on instead of giving the player another turn.
+		// turn, so it moves on instead of giving the player another turn: in the gauntlet the next
+		// foe comes in and a perk is picked, as after any beaten foe.
 		if (this.enemyMonster.CurrentHealth <= 0)
 		{
 			if (this.gauntlett)
 			{
 				this.CurrentTurnPhase = BattleScreen.TurnPhase.GauntlettNewEnemy;
+				this.SpawnNextGauntlettMonster();
+				this.CurrentTurnPhase = BattleScreen.TurnPhase.GauntlettPerkPick;
+				this.ShowGauntlettPerkPick();
 			}
 			else
 			{
@@ -778,14 +784,15 @@ public class BattleScreen : Menu
 	}
 
 	/// <summary>
-	/// Destroys the current foe before spawning the next, records its prefab for the end screen,
-	/// and relinks the UI and events to the new foe.
+	/// Destroys the current foe before spawning the next, counting it as beaten, records the new
+	/// one's prefab for the end screen, and relinks the UI and events to the new foe.
 	/// </summary>
 	private void SpawnNextGauntlettMonster()
 	{
 		if (this.enemyMonster != null)
 		{
 			UnityEngine.Object.Destroy(this.enemyMonster.gameObject);
+			AVAchievementManager.Instance.AddProgressToAchievements(AVAchievementID.AchievementType.BeatGautletMonster, 1f);
 		}
 		Monster randomGauntlettMonster = MonsterPrefabs.Instance.GetRandomGauntlettMonster(this.gauntlettLevel);
 		this.enemies.Add(randomGauntlettMonster);
@@ -795,7 +802,6 @@ public class BattleScreen : Menu
 		this.LinkUIToMonsters();
 		// The level is raised after the AI is set, so the next foe is one level harder.
 		this.gauntlettLevel++;
-		AVAchievementManager.Instance.AddProgressToAchievements(AVAchievementID.AchievementType.BeatGautletMonster, 1f);
 	}
 
 	private void ShowGauntlettPerkPick()
@@ -850,7 +856,7 @@ public class BattleScreen : Menu
 			this.myMonster.FillRampage(1);
 			break;
 		}
-		this.currentTurnPhase = BattleScreen.TurnPhase.AwaitingInput;
+		this.CurrentTurnPhase = BattleScreen.TurnPhase.AwaitingInput;
 		this.gauntlettPerkPanel.gameObject.SetActive(false);
 	}
 

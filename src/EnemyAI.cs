@@ -37,9 +37,9 @@ public class EnemyAI : MonoBehaviour
 	{
 		for (int i = 0; i < AIItems.Count; i++)
 		{
-			// At most one item is used per turn. UseOnTurn -1 is always at or below the turn, so
-			// it fires on the first turn it is checked.
-			if (AIItems[i].UseOnTurn <= turn)
+			// At most one item is used per turn. UseOnTurn -1 means no turn is set, so only the
+			// health threshold can fire it.
+			if (AIItems[i].UseOnTurn != -1 && AIItems[i].UseOnTurn <= turn)
 			{
 				yield return monster.StartCoroutine(UseItem(battleScreen, AIItems[i]));
 				break;

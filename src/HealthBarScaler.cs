@@ -77,5 +77,6 @@ public class HealthBarScaler : MonoBehaviour
 		topBar.localScale = new Vector3(hpScale, 1f, 1f);
 		changeBar.localScale = topBar.localScale;
 		displayScale = hpScale;
+		TargetScale = hpScale;
 	}
 }

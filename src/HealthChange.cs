@@ -57,7 +57,7 @@ public class HealthChange : MonoBehaviour
             var color = textMesh.color;
             if (time > .5f)
             {
-                color.a = (0.5f + (1f - (time * 2f)));
+                color.a = (1f - ((time - 0.5f) * 2f));
                 textMesh.color = color;
             }
         }

@@ -861,11 +861,11 @@ public class Monster : MonoBehaviour
                         StatusEffectManager.StatusEffects effect = move.EnemyEffectsToPlay[i];
                         if( i == move.EnemyEffectsToPlay.Length - 1 )
                         {
-                            StartCoroutine( enemy.StatusEffectmanager.PlayStatusEffect( effect, monsterMaterial ) );
+                            StartCoroutine( enemy.StatusEffectmanager.PlayStatusEffect( effect, enemy.monsterMaterial ) );
                         }
                         else
                         {
-                            yield return StartCoroutine( enemy.StatusEffectmanager.PlayStatusEffect( effect, monsterMaterial ) );
+                            yield return StartCoroutine( enemy.StatusEffectmanager.PlayStatusEffect( effect, enemy.monsterMaterial ) );
                         }
                     }
                 }
@@ -1212,7 +1212,7 @@ public class Monster : MonoBehaviour
         // Stop at least this much Health being left
         if( move.LeaveAtLeastThisMuchHealth != 0 && defender.CurrentHealth - finalDamage < move.LeaveAtLeastThisMuchHealth )
         {
-            return defender.CurrentHealth - move.LeaveAtLeastThisMuchHealth;
+            return System.Math.Max( 0, defender.CurrentHealth - move.LeaveAtLeastThisMuchHealth );
         }
 
         // Deal at least 1 damage
@@ -1434,10 +1434,12 @@ public class Monster : MonoBehaviour
 
     private void ProcessStatusEffects()
     {
-        // Ticks each effect once per turn. Duration -1 means the effect never expires.
-        for( int i = 0; i < StatusEffects.Count; i ++ )
+        // Ticks each effect once per turn. Duration -1 means the effect never expires. A copy is
+        // walked, as a hurt can remove expired effects from the list.
+        List<StatusEffect> ticking = new List<StatusEffect>( statusEffects );
+        for( int i = 0; i < ticking.Count; i ++ )
         {
-            StatusEffect s = statusEffects[i];
+            StatusEffect s = ticking[i];
             if( s.HealthChange < 0f )
             {
                 // Poision / Bleed etc

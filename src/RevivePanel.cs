@@ -59,10 +59,12 @@ public class RevivePanel : MonoBehaviour
 
 	/// <summary>
 	/// If no ad is available, a fresh countdown starts, because VideoClicked stopped the old one.
+	/// It is kept, so a later VideoClicked stops it too.
 	/// </summary>
 	private void NoVideoAvailable(string obj)
 	{
-		StartCoroutine(Countdown());
+		countdown = Countdown();
+		StartCoroutine(countdown);
 	}
 
 	private void VideoWatched(string obj)

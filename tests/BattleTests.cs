@@ -124,10 +124,13 @@ public class BattleTests
     [Fact]
     public void AFaintedMonsterCanBeRevivedWithAnItemCoinsGemsOrAVideo()
     {
-        var play = CityCup("Blaze Level=1\nMoney=150\nGems=5\n");
+        var play = CityCup("Blaze Level=1\nMoney=150\nGems=5\nTutorialRAMPAGE=1\n");
         play.Fight();
         Assert.True(Play.Active("RevivePanel"));
-        Assert.Contains("ReviveText: 150 <sprite=0>", play.Do("show"));
+        string fainted = play.Do("show");
+        Assert.Contains("ReviveText: 150 <sprite=0>", fainted);
+        Assert.Contains("BattleScreen/Move1 (off)", fainted);
+        Assert.Contains("BattleScreen/ToggleItemPanel (off)", fainted);
         int money = SaveData.Money;
         play.Do("tap ReviveClicked", "wait 2");
         Assert.Equal(money - 150, SaveData.Money);

@@ -63,6 +63,39 @@ public class GauntletTests
         Assert.EndsWith("SPEED: <pos=65%>22", stats.Trim());
     }
 
+    // Blaze at level 1 against level 1 foes, poisoning them every few turns, until the named panel opens.
+    static Play PoisonRun(int seed, int every, string until)
+    {
+        var play = new Play(seed, Play.Saved(Play.Veteran + "UnlockedGauntlett=1\nBlaze Level=1"));
+        play.Do("tap ShowMapScreen", "tap GauntlettClicked", "tap ButtonPressed#1", "tap SmashPressed", "wait 4", "tap Close");
+        for (int t = 0; t < 12 && !Play.Active(until); t++)
+        {
+            if (Play.Active("RevivePanel")) play.Do("tap VideoClicked", "wait 3");
+            play.Do(t % every == 0 ? "tap Move3" : "tap Move1", "wait 3");
+        }
+        return play;
+    }
+
+    [Fact]
+    public void AFoeThatFallsToItsOwnPoisonOnItsTurnIsReplacedOnce()
+    {
+        var play = PoisonRun(245, 2, "GauntlettPerkPanel");
+        string replaced = play.Do("show");
+        Assert.Contains("Line4: <color=#93c1f6>Thorn<color=#f1eded> fainted", replaced);
+        Assert.Contains("EnemyHealthBar/levelTxt: 2", replaced);
+    }
+
+    [Fact]
+    public void ARevivalAfterBothFellBringsTheNextFoeAndAPerk()
+    {
+        var play = PoisonRun(6, 3, "RevivePanel");
+        Assert.Contains("EnemyHealthBar/HealthTxt: 0/10", play.Do("show"));
+        play.Do("tap VideoClicked", "wait 3");
+        Assert.True(Play.Active("GauntlettPerkPanel"));
+        Assert.Contains("EnemyHealthBar/levelTxt: 2", play.Do("show"));
+        Assert.DoesNotContain("Move1 (off)", play.Do("tap Trigger2", "wait 1", "show"));
+    }
+
     [Fact]
     public void AbandoningAGauntletReturnsToTheMap()
     {
