@@ -11,8 +11,11 @@ public class BuyItemPanel : MonoBehaviour
 
 	public void DisplayForItem(Item item)
 	{
-		// Each call adds a subscription; Close removes only the one for the current item, so
-		// calling this twice without Close leaves an extra handler.
+		// The previous item's subscription is dropped, so only the shown item can close the panel.
+		if (this.item != null)
+		{
+			this.item.OnAmountChanged -= AmountChanged;
+		}
 		item.OnAmountChanged += AmountChanged;
 		this.item = item;
 		shopSlot.SetItem(item);

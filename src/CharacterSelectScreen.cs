@@ -43,6 +43,11 @@ public class CharacterSelectScreen : Menu
         Monster.MonsterUnlocked += MonsterUnlocked;
     }
 
+    private void OnDestroy()
+    {
+        Monster.MonsterUnlocked -= MonsterUnlocked;
+    }
+
     private void MonsterUnlocked()
     {
         if (gameObject.activeSelf)
@@ -213,9 +218,9 @@ public class CharacterSelectScreen : Menu
             }
         }
 
-        // The type tutorial needs at least two unlocked monsters. It shows on every refill until
-        // CloseTutorial records it as done.
-        if(unlockedCount > 1 && !TutorialInfo.CompletedTutorial(TutorialInfo.Tutorial.TYPE_INFO))
+        // The type tutorial needs at least two unlocked monsters. It shows until CloseTutorial
+        // records it as done; a refill while it is open adds no second flashing icon.
+        if(unlockedCount > 1 && !TutorialInfo.CompletedTutorial(TutorialInfo.Tutorial.TYPE_INFO) && !typeTutorial.activeSelf)
         {
             typeTutorial.SetActive(true);
             StartCoroutine(FlashOpponentType());

@@ -240,6 +240,7 @@ public class EndBattleScreen : Menu
 	private IEnumerator DisplayInformation(Monster myMonster, Monster monsterPrefab, bool firstWin)
 	{
 		skipDisplayInformation = false;
+		coinReward = 0;
 		continueButton.gameObject.SetActive(false);
 		rematchButton.gameObject.SetActive(false);
 		doubleCoins.SetActive(false);
@@ -403,8 +404,8 @@ public class EndBattleScreen : Menu
 			rematchButton.gameObject.SetActive(true);
 		}
 
-		// The double-coins offer appears after both wins and losses; on a loss coinReward still
-		// holds its previous value.
+		// The double-coins offer appears after both wins and losses; on a loss coinReward is 0, so
+		// it pays nothing.
 		doubleCoins.SetActive(true);
 	}
 

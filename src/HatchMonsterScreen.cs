@@ -58,7 +58,7 @@ public class HatchMonsterScreen : MonoBehaviour
 
         // Paid hatches and guided first hatches wait for a tap, while golden or free eggs (after
         // the first monster) hatch on their own after one second.
-        if ((SaveData.FreeEggs == 0 || SaveData.GoldenEggs > 0) && SaveData.HatchedFirstMonster)
+        if ((SaveData.FreeEggs > 0 || SaveData.GoldenEggs > 0) && SaveData.HatchedFirstMonster)
         {
             StartCoroutine(TimeHatch());
             titleText.text = "";

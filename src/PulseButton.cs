@@ -57,11 +57,15 @@ public class PulseButton : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Stops the pulse for good by removing both the overlay and this component.
+	/// Stops the pulse for good by removing both the overlay and this component. The button keeps
+	/// calling it, so a later click finds the overlay gone.
 	/// </summary>
 	public void Click()
 	{
-		Destroy(image.gameObject);
+		if (image != null)
+		{
+			Destroy(image.gameObject);
+		}
 		Destroy(this);
 	}
 }

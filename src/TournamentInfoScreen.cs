@@ -102,6 +102,11 @@ public class TournamentInfoScreen : Menu
     public void DismissTutorial()
     {
         tournamentInfoTutorial.SetActive(false);
+        // Puts the round's button back in its slot, off the hidden overlay.
+        if (secondSlot != null)
+        {
+            secondSlot.PlayButton.transform.SetParent(secondSlot.transform, true);
+        }
         TutorialInfo.SetCompletedTutorial(TutorialInfo.Tutorial.TOURNAMENT_INFO);
     }
 }

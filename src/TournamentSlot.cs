@@ -95,7 +95,7 @@ public class TournamentSlot : MonoBehaviour
     public void SetBlocker(Transform cover)
     {
         // true keeps the button's world position, so it stays in place on screen while parented to
-        // the cover. This is not undone here.
+        // the cover. TournamentInfoScreen.DismissTutorial puts it back.
         buttonImage.transform.SetParent(cover, true);
         buttonImage.gameObject.AddComponent<PulseButton>();
     }

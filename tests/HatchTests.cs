@@ -33,7 +33,9 @@ public class HatchTests
         Assert.Contains("HatchRareCost: 10 <sprite=2>", choice);
         Assert.Contains("panels HatchPanel, EggChoicePanel, IAPScreen", play.Do("tap HatchRareClick", "show"));
         Assert.Equal(500, SaveData.Money);
-        play.Do("tap CloseClick", "tap HatchClick", "wait 2");
+        Assert.Contains("titleText: Tap To Hatch", play.Do("tap CloseClick", "tap HatchClick", "wait 2", "show"));
+        Assert.Equal(500, SaveData.Money);
+        play.Do("tap HatchMonster", "wait 2");
         Assert.Equal(0, SaveData.Money);
         Assert.Equal(2, SaveData.EggsHatched);
         Assert.True(MonsterPrefabs.Instance.CommonMonsters.Single(m => m.Type == Monster.MonsterType.RED).Unlocked);
@@ -46,7 +48,7 @@ public class HatchTests
         for (int seed = 1; seed <= 5; seed++)
         {
             new Play(seed, Play.Saved("EggsHatched=2\nBlazeUnlocked=1\nThornUnlocked=1\nFirstHatchedMonsterType=RED\nPreviousHatchedMonsterType=GREEN\nGems=10"))
-                .Do("tap MonsterPressed", "tap ButtonPressed#0", "tap HatchRareClick", "wait 2");
+                .Do("tap MonsterPressed", "tap ButtonPressed#0", "tap HatchRareClick", "tap HatchMonster", "wait 2");
             Monster hatched = MonsterPrefabs.Instance.AllMonsters.Single(m => m.Unlocked && m.CharacterName != "Blaze" && m.CharacterName != "Thorn");
             Assert.Contains(hatched.Type, new[] { Monster.MonsterType.BLUE, Monster.MonsterType.YELLOW });
             Assert.NotEqual(Monster.Rarity.COMMON, hatched.CharacterRarity);
@@ -60,7 +62,7 @@ public class HatchTests
     {
         string unlocked = string.Join("\n", "Blaze Torrent Thorn Volt Magma Frost Ivy Spark Inferno Tsunami".Split(' ').Select(n => n + "Unlocked=1"));
         var play = new Play(prefsFile: Play.Saved("EggsHatched=5\nMoney=500\n" + unlocked));
-        string hatch = play.Do("tap MonsterPressed", "tap ButtonPressed#0", "tap HatchClick", "wait 5", "show");
+        string hatch = play.Do("tap MonsterPressed", "tap ButtonPressed#0", "tap HatchClick", "tap HatchMonster", "wait 5", "show");
         Assert.Contains("titleText: Duplicate", hatch);
         Assert.Contains("subtitleText: +400XP", hatch);
         Assert.Contains("XPBar/Level: 6", hatch);
@@ -70,7 +72,7 @@ public class HatchTests
     }
 
     [Fact]
-    public void GoldenEggHatchesByItselfBeforeAFreeEggThatWaitsForATap()
+    public void GoldenEggHatchesByItselfBeforeAFreeEggThatDoesTooAfterItsDialog()
     {
         var play = new Play(prefsFile: Play.Saved("EggsHatched=2\nBlazeUnlocked=1\nFreeEggs=1\nGoldenEggs=1"));
         play.Do("tap ShowMapScreen");
@@ -78,9 +80,7 @@ public class HatchTests
         Assert.Contains("GoToMonsterInfo", play.Do("answer ok", "wait 2", "show"));
         Assert.Equal(0, SaveData.GoldenEggs);
         Assert.Equal(1, SaveData.FreeEggs);
-        string free = play.Do("tap Close", "tap MonsterPressed", "answer ok", "show");
-        Assert.Contains("titleText: Tap To Hatch", free);
-        play.Do("tap HatchMonster", "wait 2");
+        Assert.Contains("GoToMonsterInfo", play.Do("tap Close", "tap MonsterPressed", "answer ok", "wait 3", "show"));
         Assert.Equal(0, SaveData.FreeEggs);
         Assert.Equal(4, SaveData.EggsHatched);
         Assert.Equal(0, play.Session.Errors);

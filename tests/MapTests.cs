@@ -51,6 +51,16 @@ public class MapTests
     }
 
     [Fact]
+    public void DismissingTheTournamentTutorialLeavesTheCurrentRoundPlayable()
+    {
+        var play = new Play(prefsFile: Play.Saved(Play.Veteran.Replace("TutorialTOURNAMENT_INFO=1", "") + "TournamentCity Cup=1"));
+        Assert.Contains("TournamentTutorial/PlayButtonPressed", play.Do("tap ShowMapScreen", "tap SmashPressed", "wait 1", "show"));
+        string info = play.Do("tap DismissTutorial", "show");
+        Assert.Contains("TournamentSlot(Clone)/PlayButtonPressed#2", info);
+        Assert.Contains("screen CharacterSelectScreen", play.Do("tap PlayButtonPressed#1", "show"));
+    }
+
+    [Fact]
     public void BeforeTwoHatchesPlayStartsTheBattleAtOnce()
     {
         var play = new Play(prefsFile: Play.Saved("EggsHatched=1\nThornUnlocked=1\nFirstHatchedMonsterType=GREEN"));

@@ -56,6 +56,20 @@ public class RewardTests
     }
 
     [Fact]
+    public void DoubleCoinsAfterALossPaysNothing()
+    {
+        var play = Round("MagmaUnlocked=1\nMagma Level=6\nBlaze Level=1\n", 2);
+        Assert.True(play.WaitFor("ReturnToTournamentInfoScreen"));
+        play.Do("tap DoubleClick", "tap ReturnToTournamentInfoScreen", "wait 1", "tap PlayButtonPressed#2", "tap ButtonPressed#2", "tap SmashPressed", "wait 4");
+        play.Fight();
+        play.Do("tap NoThanksClicked");
+        Assert.True(play.WaitFor("DoubleClick"));
+        int money = SaveData.Money;
+        play.Do("tap DoubleClick");
+        Assert.Equal(money, SaveData.Money);
+    }
+
+    [Fact]
     public void TheLastRoundOpensTheTournamentPrizeOnceThenTheMapPansToTheNext()
     {
         var play = Round("TournamentRed Tutorial=1\n", 0);
