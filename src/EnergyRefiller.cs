@@ -42,11 +42,12 @@ public class EnergyRefiller : MonoBehaviour
         TimeSpan timeDifference = nextFreeEnergy - DateTime.Now;
 
         // If the display is polled after an energy came due, the energy is granted here and the
-        // timer restarts from now.
+        // timer restarts from now, which the returned time shows.
         if (nextFreeEnergy < DateTime.Now)
         {
             lastFreeEnergy = DateTime.Now;
             AddEnergyToMonsters(1);
+            timeDifference = lastFreeEnergy.AddMinutes(MINUTES_PER_ENERGY) - DateTime.Now;
         }
 
         int seconds = timeDifference.Seconds;

@@ -202,13 +202,14 @@ public class MapRenderer : MonoBehaviour {
     }
 
     internal void HandleClick(Vector2 touchPosition) {
-        RenderTexture oldRenderTexture = mapTouchTexture;
+        RenderTexture oldRenderTexture = RenderTexture.active;
         RenderTexture.active = mapTouchTexture;
         Texture2D texture = new Texture2D(mapTouchTexture.width, mapTouchTexture.height, TextureFormat.RGB24, false);
         texture.ReadPixels(new Rect(0, 0, mapTouchTexture.width, mapTouchTexture.height), 0, 0);
         texture.Apply();
         RenderTexture.active = oldRenderTexture;
         Color color = texture.GetPixel((int)(touchPosition.x * mapTouchTexture.width), (int)(touchPosition.y * mapTouchTexture.height));
+        Destroy(texture);
 
         for (int i = 0; i < mapTouchPoints.Length; i++) {
             Color check = mapTouchPoints[i].MeshColor;

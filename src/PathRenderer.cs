@@ -48,7 +48,7 @@ public class PathRenderer : MonoBehaviour {
 
             for (int i = 0; i < steps; i++) {
                 if (IsAirPath) {
-                    float targetScale = (float)i / steps;
+                    float targetScale = (float)i / totalSteps;
                     float wave = Mathf.Sin(Mathf.PI * targetScale * 2);
                     vertices[i * 2] = new Vector3(-width, wave, i * stepSize);
                     vertices[i * 2 + 1] = new Vector3(width, wave, i * stepSize);
@@ -64,12 +64,12 @@ public class PathRenderer : MonoBehaviour {
                 }
 
                 if (i < steps - 1) {
-                    triangles[i * 6] = i;
-                    triangles[i * 6 + 1] = i + 2;
-                    triangles[i * 6 + 2] = i + 1;
-                    triangles[i * 6 + 3] = i + 1;
-                    triangles[i * 6 + 4] = i + 2;
-                    triangles[i * 6 + 5] = i + 3;
+                    triangles[i * 6] = i * 2;
+                    triangles[i * 6 + 1] = i * 2 + 2;
+                    triangles[i * 6 + 2] = i * 2 + 1;
+                    triangles[i * 6 + 3] = i * 2 + 1;
+                    triangles[i * 6 + 4] = i * 2 + 2;
+                    triangles[i * 6 + 5] = i * 2 + 3;
                 }
             }
             mesh.vertices = vertices;
@@ -77,6 +77,7 @@ public class PathRenderer : MonoBehaviour {
             mesh.triangles = triangles;
             mesh.RecalculateNormals();
 
+            Destroy(meshFilter.mesh);
             meshFilter.mesh = mesh;
 
             transform.LookAt(targetTournament.transform);

@@ -83,6 +83,7 @@ public class MapTests
         var play = new Play(prefsFile: Play.Saved("EggsHatched=1\nBlazeUnlocked=1\nBlaze energyRemaining=10\nlastFreeEnergy=" + stamp));
         play.Do("tap MapPressed", "wait 0.1");
         System.Threading.Thread.Sleep(1500);
+        Assert.Matches(new Regex(@"energyTxt: More <sprite=1>Energy in 4:5\d"), play.Do("wait 0.03", "show"));
         play.Do("wait 0.1");
         Assert.Equal(11, MonsterPrefabs.Instance.CommonMonsters[0].EnergyRemaining);
     }
