@@ -105,7 +105,7 @@ public class TournamentInfoScreen : Menu
         // Puts the round's button back in its slot, off the hidden overlay.
         if (secondSlot != null)
         {
-            secondSlot.PlayButton.transform.SetParent(secondSlot.transform, true);
+            secondSlot.RemoveBlocker();
         }
         TutorialInfo.SetCompletedTutorial(TutorialInfo.Tutorial.TOURNAMENT_INFO);
     }

@@ -95,9 +95,14 @@ public class TournamentSlot : MonoBehaviour
     public void SetBlocker(Transform cover)
     {
         // true keeps the button's world position, so it stays in place on screen while parented to
-        // the cover. TournamentInfoScreen.DismissTutorial puts it back.
+        // the cover. RemoveBlocker puts it back.
         buttonImage.transform.SetParent(cover, true);
         buttonImage.gameObject.AddComponent<PulseButton>();
+    }
+
+    public void RemoveBlocker()
+    {
+        buttonImage.transform.SetParent(transform, true);
     }
 
     public void PlayButtonPressed()
